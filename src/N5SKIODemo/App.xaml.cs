@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace SpheroConeDemo
+namespace N5SKIODemo
 {
     public partial class App : Application
     {
