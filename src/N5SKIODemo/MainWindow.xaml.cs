@@ -140,23 +140,23 @@ namespace N5SKIODemo
             if (this.PropertyChanged != null)
                 this.PropertyChanged(sender, new PropertyChangedEventArgs(propertyName));
 
-            // The IsChecked value is inverted before it reaches io, so a checked button is stored
-            // as false; handlePage inverts it again when building the bit field.
+            // A checked button reaches io as pressed (true); handlePage inverts it when building the
+            // active-low bit field.
             switch (propertyName)
             {
                 case "ButtonA":
                     // IsChecked is assumed non-null; these toggle buttons are two-state, so Value
                     // does not throw.
-                    io.ButtonAState = !buttonA.IsChecked.Value;
+                    io.ButtonAState = buttonA.IsChecked.Value;
                     break;
                 case "ButtonB":
-                    io.ButtonBState = !buttonB.IsChecked.Value;
+                    io.ButtonBState = buttonB.IsChecked.Value;
                     break;
                 case "ButtonC":
-                    io.ButtonCState = !buttonC.IsChecked.Value;
+                    io.ButtonCState = buttonC.IsChecked.Value;
                     break;
                 case "ButtonD":
-                    io.ButtonDState = !buttonD.IsChecked.Value;
+                    io.ButtonDState = buttonD.IsChecked.Value;
                     break;
             }
         }
