@@ -36,8 +36,6 @@ namespace ANT_Managed_Library
 
         public void release()
         {
-            foreach (var channel in channels.Values)
-                channel.closeChannel();
             if (Opened == this)
                 Opened = null;
         }
