@@ -222,7 +222,7 @@ namespace N5SKIODemo.Types
             DataPage page;
             // Byte 1 of the message contents holds the page number; only IODataPage (0x01) is
             // decoded and all other pages return null.
-            int pageIndex = (int)response.messageContents[1];
+            int pageIndex = response.messageContents[1];
 
             switch (pageIndex)
             {
